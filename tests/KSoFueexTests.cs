@@ -239,12 +239,14 @@ namespace KSoFueexBD.Tests
         }
 
         [Fact]
-        public void Sesion_perdida_sin_reconexion_lanza_el_mensaje_de_inactividad()
+        public void Sesion_perdida_sin_reconexion_lanza_COMException()
         {
             Login();
             ReiniciarServidor();
-            object datosSalida;
+            object datosSalida, parametros = "";
             Assert.Contains("El tiempo de inactividad", Assert.Throws<COMException>(() => objeto.Generic(new object[] { "x" }, out datosSalida)).Message);
+            // AS_Execute no se reintenta
+            Assert.Throws<COMException>(() => objeto.AS_Execute("Cargos", "DELETE FROM CARGOS", ref parametros, ref ownerData));
         }
 
         [Fact]
