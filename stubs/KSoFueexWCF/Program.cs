@@ -16,7 +16,7 @@ namespace KSoFueexWCF
     public class ServidorKSoFueex : IKSoFueexWCF
     {
         // filas de cada proveedor, compartidas por todas las sesiones
-        private static Dictionary<string, List<string>> proveedores = new Dictionary<string, List<string>>();
+        private static Dictionary<string, List<string>> proveedores;
 
         private string usuario;
         private object empresa;
@@ -33,8 +33,8 @@ namespace KSoFueexWCF
 
         public static void Main(string[] args)
         {
-            AbrirHost(int.Parse(args[0]), args.Skip(1).ToArray());
-            Console.WriteLine("Servidor listo en net.tcp://localhost:" + args[0] + "/IKSoFueexWCF");
+            ServiceHost host = AbrirHost(int.Parse(args[0]), args.Skip(1).ToArray());
+            Console.WriteLine("Servidor listo en " + host.Description.Endpoints[0].Address);
             Thread.Sleep(Timeout.Infinite);
         }
 
