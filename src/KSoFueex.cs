@@ -297,8 +297,11 @@ namespace KSoFueexBD
             g_valueA = valueA;
             g_valueB = valueB;
 
-            // Creating a new channel replaces the old one without closing it. Every call after
-            // this goes through the new channel, which has no login until ProgramLogin runs.
+            // The old channel is aborted, as it may be faulted, before the new one replaces it.
+            // Every call after this goes through the new channel, which has no login until
+            // ProgramLogin runs.
+            if (com != null)
+                ((IClientChannel)com).Abort();
             com = new KactusDiscovery.ServiceWrapper<IKSoFueexWCF>(valueA, valueB).Channel;
         }
 

@@ -58,7 +58,9 @@ namespace KSoFueexBD.Tests
         public void Set_Appserver_abre_una_sesion_nueva()
         {
             Login();
+            var anterior = (IClientChannel)typeof(KSoFueex).GetField("com", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(objeto);
             objeto.Set_Appserver("localhost", puerto.ToString());
+            Assert.Equal(CommunicationState.Closed, anterior.State);
             object datosSalida;
             Assert.Equal("La sesión no tiene login", Assert.Throws<COMException>(() => objeto.Generic(new object[] { "x" }, out datosSalida)).Message);
         }
