@@ -16,8 +16,8 @@ namespace KSoFueexBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;        
+        private string g_servidor;
+        private string g_puerto;        
         private String Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
         // definición de constructor
@@ -35,7 +35,7 @@ namespace KSoFueexBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_puerto);
 
             // A login result of 1 is treated as failure and raised with the service's error text.
             // Any other result, including the 0 that ProgramLogin returns after a communication
@@ -292,17 +292,17 @@ namespace KSoFueexBD
 
         #region Métodos
         //aca para cambiar config
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string servidor, string puerto)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_servidor = servidor;
+            g_puerto = puerto;
 
             // The old channel is aborted, as it may be faulted, before the new one replaces it.
             // Every call after this goes through the new channel, which has no login until
             // ProgramLogin runs.
             if (com != null)
                 ((IClientChannel)com).Abort();
-            com = new KactusDiscovery.ServiceWrapper<IKSoFueexWCF>(valueA, valueB).Channel;
+            com = new KactusDiscovery.ServiceWrapper<IKSoFueexWCF>(servidor, puerto).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
@@ -586,7 +586,7 @@ namespace KSoFueexBD
     [ComVisible(true)]
     public interface IKSoFueex
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string servidor, string puerto);
 
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
 

@@ -4,7 +4,7 @@ namespace KactusDiscovery
 {
     /// <summary>
     /// Builds the session channel to the application server: contract T over net.tcp at
-    /// net.tcp://{valueA}:{valueB}/{name of T}, where valueA is the server's host name and valueB
+    /// net.tcp://{servidor}:{puerto}/{name of T}, where servidor is the server's host name and puerto
     /// its TCP port. There is no config file, since the COM client that loads this library has no
     /// app.config for it.
     /// </summary>
@@ -12,10 +12,10 @@ namespace KactusDiscovery
     {
         public T Channel { get; private set; }
 
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string servidor, string puerto)
         {
             NetTcpBinding binding = new NetTcpBinding(SecurityMode.None);
-            EndpointAddress address = new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name);
+            EndpointAddress address = new EndpointAddress("net.tcp://" + servidor + ":" + puerto + "/" + typeof(T).Name);
             Channel = new ChannelFactory<T>(binding, address).CreateChannel();
         }
     }
