@@ -40,7 +40,7 @@ namespace KSoFueexBD
             // A login result of 1 is treated as failure and raised with the service's error text.
             // Any other result, including the 0 that ProgramLogin returns after a communication
             // failure or timeout, lets the caller go on and retry the operation.
-            if (ProgramLogin((object)g_data_in, out g_data_out, out g_Txterror) == 1)
+            if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new COMException(g_Txterror);         
         }
 
@@ -489,8 +489,7 @@ namespace KSoFueexBD
             try
             {
                 object[] _pDataIN = (object[])pDataIN;
-                int value = com.GenerarRMT(_pDataIN);
-                return value;
+                return com.GenerarRMT(_pDataIN);
             }
             catch (FaultException FE)
             {
